@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -13,12 +14,14 @@ namespace AmiBrokerSyncFireant
     public class ManagerLicense
     {
         private readonly HttpClient _httpClient;
+        private readonly string _baseUrl;
         private string lastErrorMessage;
         private string lastMessage;
 
         public ManagerLicense()
         {
             _httpClient = new HttpClient();
+            _baseUrl = Environment.GetEnvironmentVariable("LICENSE_SERVER_URL") ?? "https://license-server.example";
         }
 
 
@@ -30,9 +33,7 @@ namespace AmiBrokerSyncFireant
         {
             try
             {
-                // Key and computer id go into the query string unencoded, so characters such as
-                // '&' or '#' in either would change the request.
-                string url = $"https://license-server.example/api/get-license-info/?license_key={licenseKey}&computer_id={computerId}";
+                string url = $"{_baseUrl}/api/get-license-info/?license_key={WebUtility.UrlEncode(licenseKey)}&computer_id={WebUtility.UrlEncode(computerId)}";
                 HttpResponseMessage response = await _httpClient.GetAsync(url);
                 if (response.IsSuccessStatusCode)
                 {
@@ -59,7 +60,7 @@ namespace AmiBrokerSyncFireant
         /// </summary>
         public async Task<LicenseInfo> ActiveLicenseKey(string licenseKey, string computerId)
         {
-            string url = $"https://license-server.example/api/activate-license/?license_key={licenseKey}&computer_id={computerId}";
+            string url = $"{_baseUrl}/api/activate-license/?license_key={WebUtility.UrlEncode(licenseKey)}&computer_id={WebUtility.UrlEncode(computerId)}";
             try
             {
                 HttpResponseMessage response = await _httpClient.GetAsync(url);
