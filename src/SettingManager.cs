@@ -39,8 +39,7 @@ namespace AmiBrokerSyncFireant
                 string fileContents = File.ReadAllText(_filePath);
                 // A file holding only "null" yields null, and fields absent from the JSON stay
                 // null rather than empty.
-                Setting settings = JsonConvert.DeserializeObject<Setting>(fileContents);
-                return settings;
+                return JsonConvert.DeserializeObject<Setting>(fileContents);
             }
         }
         public void Save(Setting settings)
